@@ -24,7 +24,9 @@ namespace SampleWebService
         {
             WebService1 WBHR = new WebService1();
             DataSet ds = new DataSet();
-            WBHR.WB_HR_InsertMethod(Convert.ToInt32(txtId.Text.ToString()), txtName.Text.ToString(), Convert.ToInt32(txtSalary.Text.ToString()));
+            int id, salary;
+            if (!int.TryParse(txtId.Text.ToString(), out id) || !int.TryParse(txtSalary.Text.ToString(), out salary)) return;
+            WBHR.WB_HR_InsertMethod(id, txtName.Text.ToString(), salary);
             ds = WBHR.GetSampleDataDT();
             dgv_show.DataSource = ds;
             dgv_show.DataBind();

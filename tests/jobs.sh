@@ -41,9 +41,9 @@ save() {
 }
 check "Save adds the row and the grid shows it" "$(save 'txtId=4&txtName=Cy&txtSalary=4000')" \
     '<td>3</td><td>&nbsp;</td><td>3000</td></tr><tr><td>4</td><td>Cy</td><td>4000</td></tr></table>' HTTP200
-check "Save with a non-numeric Salary fails and adds no row" \
+check "Save with a non-numeric Salary adds no row" \
     "$(save 'txtId=5&txtName=Di&txtSalary=lots')$(curl -s $site/WebService1.asmx/GetSampleData)" \
-    HTTP500 '<id>4</id><name>Cy</name><salary>4000</salary></Table1></ArrayOfTable1>'
+    HTTP200 '<id>4</id><name>Cy</name><salary>4000</salary></Table1></ArrayOfTable1>'
 
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]
