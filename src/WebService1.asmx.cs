@@ -69,12 +69,8 @@ namespace SampleWebService
                 cmd = null;
             }
 
-            int count = dt.Rows.Count;
-            DataRow dr1;
-
-            foreach (DataRow dr2 in dt.Rows)
+            foreach (DataRow dr1 in dt.Rows)
             {
-                dr1 = (DataRow)dr2;
                 Table1 t = new Table1();
                 t.id = Convert.ToInt32(dr1["id"].ToString());
                 t.name = dr1["name"].ToString();
