@@ -27,7 +27,6 @@ namespace SampleWebService
         public void WB_HR_InsertMethod(int id, string name, int salary)
         {
             string cnnStr = WebConfigurationManager.ConnectionStrings["CONN"].ConnectionString;
-            int rstatus = 0;
             using (SqlConnection cnn = new SqlConnection(cnnStr))
             {
                 string qry = "";
@@ -41,7 +40,7 @@ namespace SampleWebService
                 cmd.Parameters.AddWithValue("@name", (object)name ?? DBNull.Value);
                 cmd.Parameters.AddWithValue("@value1", salary);
                 cnn.Open();
-                rstatus = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 cnn.Close();
                 cmd = null;
             }
